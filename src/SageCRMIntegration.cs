@@ -39,6 +39,7 @@ public class SageCRMIntegration
 		if (applicationPath == null) {
 			throw new ArgumentNullException("applicationPath");
 		}
+		ApplicationPath = applicationPath;
 	}
 
 	#endregion

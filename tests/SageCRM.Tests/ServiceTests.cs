@@ -2,12 +2,16 @@ using System;
 using System.IO;
 using System.Web;
 using System.Web.Hosting;
+using System.Web.Services.Protocols;
 using System.Web.SessionState;
+using System.Xml;
+using Sage.STO.WebServices.Framework;
 using Xunit;
 
 /// <summary>
 /// The web methods, called on the service class in an HTTP context with a session, as ASMX calls
-/// them; the web root is the tests' output folder, with the service's web.config.
+/// them; the web root is the tests' output folder. Mono reads no web.config outside its host, so
+/// .ci/run checks the versions that OpenSession takes from it over HTTP.
 /// </summary>
 public class ServiceTests
 {
@@ -44,5 +48,41 @@ public class ServiceTests
 
         Assert.Equal(PasswordType.ClearText, result.PasswordHandling);
         Assert.True(result.AuthenticationOnEveryCall);
+    }
+
+    [Fact]
+    public void OpenSessionAnswersTheSessionKeyAndCachesTheMetaData()
+    {
+        SageCRM service = NewService("jo", "acme");
+
+        SessionOpenResult result = service.OpenSession();
+
+        Assert.Equal("session-1", result.SessionKey);
+        Assert.Equal("session-1", service.HeaderInfo.SessionId);
+        XmlDocument metaData = new XmlDocument();
+        metaData.LoadXml(MetaData.CompanyAndPersonMetaData);
+        Assert.Equal("acme", metaData.DocumentElement.GetAttribute("Company"));
+        Assert.NotNull(metaData.SelectSingleNode("/MetaData/Person/Field[. = 'FirstName']"));
+    }
+
+    [Theory]
+    [InlineData("jo", "")]
+    [InlineData("", "acme")]
+    public void OpenSessionRefusedSendsOnlyTheErrorMessage(string userName, string companyName)
+    {
+        SoapException fault = Assert.Throws<SoapException>(() => NewService(userName, companyName).OpenSession());
+
+        Assert.StartsWith("SageCRM.OpenSession: Unable to open session: Error Message: Sign-in refused", fault.Message);
+        Assert.EndsWith(" ", fault.Message);
+        Assert.DoesNotContain("StackTrace", fault.Message);
+    }
+
+    [Fact]
+    public void CloseSessionNeedsAKey()
+    {
+        NewService("jo", "acme").CloseSession("C80C6D372158B28D6DA71860");
+
+        SoapException fault = Assert.Throws<SoapException>(() => NewService("jo", "acme").CloseSession(""));
+        Assert.StartsWith("Unable to close session: sessionKey must not be blank.", fault.Message);
     }
 }

@@ -8,6 +8,9 @@ using System.Xml;
 using Sage.STO.WebServices.Framework;
 using Xunit;
 
+// The web methods share Mono's process-wide web configuration and the metadata cache.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// The web methods, called on the service class in an HTTP context with a session, as ASMX calls
 /// them; the web root is the tests' output folder. Mono reads no web.config outside its host, so

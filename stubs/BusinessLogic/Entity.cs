@@ -51,9 +51,10 @@ namespace Sage.STO.WebServices.BusinessLogic
                         continue;
                     }
 
-                    ERPData logged = new ERPData();
+                    ERPData logged;
                     if (change.Action == ERPTransactionActionEnum.Deleted)
                     {
+                        logged = new ERPData();
                         logged.ChangeType = ERPChangeTypeEnum.Deleted;
                         logged.DataList.Add(ERPData.FOREIGN_ID, result.ERPID);
                     }

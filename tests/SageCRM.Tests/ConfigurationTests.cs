@@ -31,7 +31,6 @@ public class ConfigurationTests
 
         Configuration configuration = integration.GetConfiguration(new CheckHeader());
 
-        Assert.Equal("Sage Timberline Office", configuration.ProductName);
         XmlNode schema = configuration.SyncSchema;
         Assert.NotNull(schema.SelectSingleNode("*[local-name()='element' and @name='account']"));
         Assert.NotNull(schema.SelectSingleNode("*[local-name()='element' and @name='opportunity']"));

@@ -47,15 +47,13 @@ public class CheckHeader : SoapHeader
 	#endregion
 
 	/// <summary>
-	/// The output includes the password in plain form, so anything that logs this header also
-	/// records the password.
+	/// The output leaves the password out, so the header can be logged.
 	/// </summary>
 	public override string ToString()
 	{
 		return string.Format(
-			"{0}, {1}, {2}, {3}, {4}",
+			"{0}, {1}, {2}, {3}",
 			this.UserName,
-			this.Password,
 			this.CompanyName,
             this.SessionId,
             this.ThreadId);

@@ -57,9 +57,15 @@ public class ServiceTests
     public void OpenSessionAnswersTheSessionKeyAndCachesTheMetaData()
     {
         SageCRM service = NewService("jo", "acme");
+        TextWriter stderr = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
 
-        SessionOpenResult result = service.OpenSession();
+        SessionOpenResult result;
+        try { result = service.OpenSession(); } finally { Console.SetError(stderr); }
 
+        Assert.Contains("SageCRM.OpenSession(jo, acme", log.ToString());
+        Assert.DoesNotContain("secret", log.ToString());
         Assert.Equal("session-1", result.SessionKey);
         Assert.Equal("session-1", service.HeaderInfo.SessionId);
         XmlDocument metaData = new XmlDocument();

@@ -223,9 +223,8 @@ namespace WelvoNex
                             dateValue = DateTime.Now;
                         }
 
-                        // The trailing Z is literal text; the value is not converted to UTC first,
-                        // so a local time is labelled as UTC.
-                        value = dateValue.ToString("yyyy-MM-ddTHH:mm:ssZ");
+                        // The trailing Z marks UTC, so the local time is converted to UTC first.
+                        value = dateValue.ToUniversalTime().ToString("yyyy-MM-ddTHH:mm:ssZ");
                     }
                     CreateChildElement(element, crmName, value);
                 }
@@ -334,7 +333,7 @@ namespace WelvoNex
             //Get Children
             foreach (XmlNode node in instance.ChildNodes)
             {
-                if (node.NodeType == XmlNodeType.Whitespace)
+                if (node.NodeType != XmlNodeType.Element)
                 {
                     continue;
                 }

@@ -142,9 +142,9 @@ namespace WelvoNex
                     if (erpData.DataList.ContainsKey(FIELD_PHONES))
                     {
                         // Each phone carries its own primary key as its id, unlike the email. The
-                        // cast returns null when the value is not a List<ERPData>, and the loop
-                        // then throws.
-                        List<ERPData> listOfPhones = erpData.DataList[FIELD_PHONES] as List<ERPData>;
+                        // cast returns null when the value is not a List<ERPData>, and then no
+                        // phone is written, as with addresses.
+                        List<ERPData> listOfPhones = erpData.DataList[FIELD_PHONES] as List<ERPData> ?? new List<ERPData>();
 
                         XmlElement phonesElement = document.CreateElement(FIELD_PHONES);
 

@@ -132,22 +132,22 @@ namespace WelvoNex
       string number = string.Empty;
       string type = string.Empty;
 
-      valueField = Utilities.GetNamedValue(FIELD_TYPE, (Dictionary<string, object>)phoneRecord.DataList);
+      valueField = Utilities.GetNamedValue(FIELD_TYPE, phoneRecord.DataList);
       // The "as" casts give null for any value that is not a string, not only for absent keys.
       type = valueField as string;
-      valueField = Utilities.GetNamedValue("countrycode", (Dictionary<string, object>)phoneRecord.DataList);      
+      valueField = Utilities.GetNamedValue("countrycode", phoneRecord.DataList);      
       countryCode = valueField as string;
 
-      valueField = Utilities.GetNamedValue("areacode", (Dictionary<string, object>)phoneRecord.DataList);
+      valueField = Utilities.GetNamedValue("areacode", phoneRecord.DataList);
       areaCode = valueField as string;
 
-      valueField = Utilities.GetNamedValue("number", (Dictionary<string, object>)phoneRecord.DataList);
+      valueField = Utilities.GetNamedValue("number", phoneRecord.DataList);
       number = valueField as string;
 
       phoneElement = document.CreateElement("phone");
       phoneElement.SetAttribute(CRMConverter.FIELD_STATE, CRMConverter.FIELD_CREATED);
 
-      valueField = Utilities.GetNamedValue(SageStoDataWrapper.CHANGE_PRIMARYKEY, (Dictionary<string, object>)phoneRecord.DataList);
+      valueField = Utilities.GetNamedValue(SageStoDataWrapper.CHANGE_PRIMARYKEY, phoneRecord.DataList);
 
       // When the record has no primary key, the id attribute is empty rather than missing.
       phoneElement.SetAttribute(CRMConverter.FIELD_ID, (valueField != null ? valueField.ToString() : string.Empty));      
@@ -285,7 +285,7 @@ namespace WelvoNex
 
           // get the foreign id of the changed record
           // add the Id attribute
-          valueField = Utilities.GetNamedValue(ERPData.FOREIGN_ID, (Dictionary<string, object>)change.DataList);
+          valueField = Utilities.GetNamedValue(ERPData.FOREIGN_ID, change.DataList);
           // Delete records are keyed by FOREIGN_ID, but inserts use CHANGE_PRIMARYKEY. If either
           // key is absent, ToString throws; the catch below logs it and rethrows.
           personElement.SetAttribute(FIELD_ID, valueField.ToString());
@@ -298,36 +298,36 @@ namespace WelvoNex
 
           // get the foreign id of the changed record
           // add the Id attribute
-          object primaryKey = Utilities.GetNamedValue(SageStoDataWrapper.CHANGE_PRIMARYKEY, (Dictionary<string, object>)change.DataList);
+          object primaryKey = Utilities.GetNamedValue(SageStoDataWrapper.CHANGE_PRIMARYKEY, change.DataList);
           personElement.SetAttribute(FIELD_ID, primaryKey.ToString());
           CreateChildElement(personElement, "intforeignid", primaryKey);
 
           // firstname
-          valueField = Utilities.GetNamedValue("FirstName", (Dictionary<string, object>)change.DataList);
+          valueField = Utilities.GetNamedValue("FirstName", change.DataList);
           CreateChildElement(personElement, FIELD_FIRSTNAME, valueField);
 
           // middle name
-          valueField = Utilities.GetNamedValue("MiddleName", (Dictionary<string, object>)change.DataList);
+          valueField = Utilities.GetNamedValue("MiddleName", change.DataList);
           CreateChildElement(personElement, FIELD_MIDDLENAME, valueField);
 
           // lastname
-          valueField = Utilities.GetNamedValue("LastName", (Dictionary<string, object>)change.DataList);
+          valueField = Utilities.GetNamedValue("LastName", change.DataList);
           CreateChildElement(personElement, FIELD_LASTNAME, valueField);
 
           // department
-          valueField = Utilities.GetNamedValue("Department", (Dictionary<string, object>)change.DataList);
+          valueField = Utilities.GetNamedValue("Department", change.DataList);
           CreateChildElement(personElement, FIELD_DEPARTMENT, valueField);
 
           // title
-          valueField = Utilities.GetNamedValue("Title", (Dictionary<string, object>)change.DataList);
+          valueField = Utilities.GetNamedValue("Title", change.DataList);
           CreateChildElement(personElement, FIELD_TITLE, valueField);
 
           // // primary person
-          bool retVal = Utilities.GetNamedValue(Sage.STO.WebServices.DataObjects.Person.CHANGE_PRIMARYPERSON, (Dictionary<string, object>)change.DataList, false);
+          bool retVal = Utilities.GetNamedValue(Sage.STO.WebServices.DataObjects.Person.CHANGE_PRIMARYPERSON, change.DataList, false);
           CreateChildElement(personElement, FIELD_PRIMARYPERSON , (retVal ? Boolean.TrueString.ToLower() : Boolean.FalseString.ToLower()));
 
           // convert the addresses records associated with this file
-          List<ERPData> addressRecords = ((Dictionary<string, object>)change.DataList)["addresses"]  as List<ERPData>;
+          List<ERPData> addressRecords = change.DataList["addresses"]  as List<ERPData>;
 
           XmlElement addressCollectionElement = document.CreateElement("addresses");
           AddressConverter addressConverter = new AddressConverter();
@@ -358,7 +358,7 @@ namespace WelvoNex
           // empty.
           personElement.AppendChild(phonesCollectionElement);
 
-          valueField = Utilities.GetNamedValue("phones", (Dictionary<string, object>)change.DataList);
+          valueField = Utilities.GetNamedValue("phones", change.DataList);
           List<ERPData> phoneRecords = valueField as List<ERPData>;
 
           if (phoneRecords != null && phoneRecords.Count > 0)
@@ -376,7 +376,7 @@ namespace WelvoNex
           }
 
           // if there is an email address then
-          if (((Dictionary<string, object>)change.DataList).ContainsKey("EmailAddress"))
+          if (change.DataList.ContainsKey("EmailAddress"))
           {
             // we want to add the email because it was populated
             XmlElement emailsElement = document.CreateElement("emails");
@@ -392,7 +392,7 @@ namespace WelvoNex
             // default the email address type to business unless we ever get a type which would mean we need to add it
             CreateChildElement(emailElement, FIELD_TYPE, Strings.EmailTypeBusiness);
 
-            valueField = Utilities.GetNamedValue("EmailAddress", (Dictionary<string, object>)change.DataList);
+            valueField = Utilities.GetNamedValue("EmailAddress", change.DataList);
             CreateChildElement(emailElement, "emailaddress", valueField);
 
             // append the email element to the emails collection
@@ -403,7 +403,7 @@ namespace WelvoNex
           }
 
           // add the website info
-          valueField = Utilities.GetNamedValue("WebSite", (Dictionary<string, object>)change.DataList);
+          valueField = Utilities.GetNamedValue("WebSite", change.DataList);
           // The website element is written only when a value exists, unlike the name fields, which
           // are always written.
           if (valueField != null)

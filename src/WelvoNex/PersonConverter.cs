@@ -323,8 +323,8 @@ namespace WelvoNex
           CreateChildElement(personElement, FIELD_TITLE, valueField);
 
           // // primary person
-          bool retVal = Utilities.GetNamedValue(Sage.STO.WebServices.DataObjects.Person.CHANGE_PRIMARYPERSON, change.DataList, false);
-          CreateChildElement(personElement, FIELD_PRIMARYPERSON , (retVal ? Boolean.TrueString.ToLower() : Boolean.FalseString.ToLower()));
+          bool primaryPerson = Utilities.GetNamedValue(Sage.STO.WebServices.DataObjects.Person.CHANGE_PRIMARYPERSON, change.DataList, false);
+          CreateChildElement(personElement, FIELD_PRIMARYPERSON , (primaryPerson ? Boolean.TrueString.ToLower() : Boolean.FalseString.ToLower()));
 
           // convert the addresses records associated with this file
           List<ERPData> addressRecords = change.DataList["addresses"]  as List<ERPData>;
